@@ -24,6 +24,9 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
 
+        // As Unity prints it; a record would also print normalized, endlessly.
+        public override string ToString() => $"({x}, {y}, {z})";
+
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
     }
 
