@@ -230,7 +230,7 @@ public class GameManager : MonoBehaviour
             CleanBoard();
             gameOver = true;
 
-            Camera.main.GetComponent<Camera>().backgroundColor = Constants.red;
+            Camera.main.backgroundColor = Constants.red;
 
             won = false;
             // The loss screen appears after a 3-second delay so the red flash and fade can play.
