@@ -207,7 +207,7 @@ public class GameManager : MonoBehaviour
         int currentCells = 0;
         for (int i = 0; i < cells.Count; i++)
         {
-            if (!cells[i].GetComponent<Cell>().infected && !cells[i].GetComponent<Cell>().dead)
+            if (!cells[i].infected && !cells[i].dead)
             {
                 currentCells++;
             }
