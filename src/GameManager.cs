@@ -194,7 +194,7 @@ public class GameManager : MonoBehaviour
     {
         foreach(Cell cell in cells)
         {
-            if(cell.gameObject.transform.position.x == xPos && cell.gameObject.transform.position.y == yPos)
+            if(cell.transform.position.x == xPos && cell.transform.position.y == yPos)
             {
                 return cell;
             }
